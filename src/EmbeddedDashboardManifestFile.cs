@@ -1,0 +1,7 @@
+namespace NationalInstruments.Skyline.DashboardBuilder
+{
+    public class EmbeddedDashboardManifestFile
+    {
+        public bool DirectoryLoaded { get; set; }
+    }
+}
