@@ -224,6 +224,70 @@ namespace NationalInstruments.Skyline.DashboardBuilder.Mongo
         }
 
         /// <summary>
+        /// Retrieve dashboards or templates from the collection. Blank ids and no filters put no
+        /// constraint; the filter flags select the union of their items.
+        /// </summary>
+        private Error GetItems<T>(IMongoCollection<T> collection, List<string> ids, string user, DashboardBuilderMessages.UserFilters userFilters, string embedLocation, out List<T> models) where T : DashboardModel
+        {
+            // The list stays null unless the query succeeds.
+            models = null;
+            var filterBuilder = Builders<T>.Filter;
+            var filter = filterBuilder.Empty;
+            if (ids != null && ids.Any())
+            {
+                filter = filter & filterBuilder.In(x => x.Id, ids);
+            }
+
+            var userFilter = new List<FilterDefinition<T>>();
+            if (userFilters.HasFlag(DashboardBuilderMessages.UserFilters.GivenUser))
+            {
+                if (string.IsNullOrWhiteSpace(user))
+                {
+                    return new Error(ErrorCodes.DashboardBuilderInvalidUser);
+                }
+                userFilter.Add(filterBuilder.Eq(x => x.Owner, user));
+            }
+            if (userFilters.HasFlag(DashboardBuilderMessages.UserFilters.Shared))
+            {
+                userFilter.Add(filterBuilder.Eq(x => x.Shared, true));
+            }
+            // Embedded items are stored with an empty owner, and user items without an embed
+            // location, so "has one" means neither missing nor empty.
+            if (userFilters.HasFlag(DashboardBuilderMessages.UserFilters.AnyUser))
+            {
+                userFilter.Add(filterBuilder.Nin(x => x.Owner, new[] { null, string.Empty }));
+            }
+            if (userFilters.HasFlag(DashboardBuilderMessages.UserFilters.Embedded))
+            {
+                userFilter.Add(filterBuilder.Nin(x => x.EmbedLocation, new[] { null, string.Empty }));
+            }
+            if (userFilter.Any())
+            {
+                filter = filter & filterBuilder.Or(userFilter);
+            }
+
+            if (!string.IsNullOrWhiteSpace(embedLocation))
+            {
+                filter = filter & filterBuilder.Eq(x => x.EmbedLocation, embedLocation);
+            }
+
+            try
+            {
+                models = collection.Find(filter).ToList();
+                return null;
+            }
+            catch (FormatException)
+            {
+                // Converting the object ID failed due to an invalid format
+                return new Error(ErrorCodes.DashboardBuilderNotFound);
+            }
+            catch (Exception exception) when (exception is MongoException || exception is TimeoutException)
+            {
+                return new Error(ErrorCodes.DashboardBuilderDatabaseError);
+            }
+        }
+
+        /// <summary>
         /// Edit a dashboard or template in the given collection.
         /// </summary>
         private Error EditItem<T>(IMongoCollection<T> collection, string id, string user, bool force, DashboardBuilderMessages.DashboardProperties changes, string name, bool shared, string contents) where T : DashboardModel
