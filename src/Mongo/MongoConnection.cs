@@ -397,10 +397,11 @@ namespace NationalInstruments.Skyline.DashboardBuilder.Mongo
                 // The matching items are deleted even when the count check below then reports an
                 // error.
                 var result = collection.DeleteMany(filter);
-                // A partial delete counts as a failure. For example, with 3 ids of which 2 belong
-                // to the user, 2 items are deleted and NotFound is returned. A list holding the
-                // same id twice also reports NotFound after deleting one item.
-                return (result.DeletedCount != ids.Count) ? new Error(ErrorCodes.DashboardBuilderNotFound) : null;
+                // Without force, a partial delete counts as a failure. For example, with 3 ids of
+                // which 2 belong to the user, 2 items are deleted and NotFound is returned. A list
+                // holding the same id twice also reports NotFound after deleting one item. With
+                // force, ids that are not found are no error.
+                return (!force && result.DeletedCount != ids.Count) ? new Error(ErrorCodes.DashboardBuilderNotFound) : null;
             }
             catch (FormatException)
             {
