@@ -30,14 +30,16 @@ namespace DashboardBuilder.Tests
         });
 
         private readonly List<GenericMessage> _replies = new List<GenericMessage>();
+        private readonly bool _ownsDirectory;
 
-        public ServiceHarness(string configDirectory = null, string database = null)
+        /// <summary>
+        /// A service over its own new database, or over the settings of the given directory, which
+        /// then stays the caller's.
+        /// </summary>
+        public ServiceHarness(string configDirectory = null)
         {
-            ConfigDirectory = configDirectory ?? Directory.CreateTempSubdirectory("dashboardbuilder").FullName;
-            if (!File.Exists(Path.Combine(ConfigDirectory, "DashboardBuilder.json")))
-            {
-                WriteSettings(ConfigDirectory, new Dictionary<string, object> { { "DashboardBuilder", Settings(database ?? "db" + Guid.NewGuid().ToString("N")) } });
-            }
+            _ownsDirectory = configDirectory == null;
+            ConfigDirectory = configDirectory ?? NewConfigDirectory();
             Service = Start(ConfigDirectory);
             Service.ResponsePublished += _replies.Add;
         }
@@ -45,18 +47,24 @@ namespace DashboardBuilder.Tests
         public string ConfigDirectory { get; }
         public DashboardBuilderService Service { get; }
 
-        public static Dictionary<string, string> Settings(string database) => new Dictionary<string, string>
+        public static Dictionary<string, string> Settings() => new Dictionary<string, string>
         {
             { "Mongo.Host", "localhost" },
             { "Mongo.Port", Server.Value.Port.ToString() },
             { "Mongo.User", MongoUser },
             { "Mongo.Password", MongoPassword },
-            { "Mongo.Database", database }
+            { "Mongo.Database", "db" + Guid.NewGuid().ToString("N") }
         };
 
-        public static void WriteSettings(string directory, object sections)
+        /// <summary>
+        /// A configuration directory whose DashboardBuilder.json holds the given sections.
+        /// </summary>
+        public static string NewConfigDirectory(object sections = null)
         {
+            var directory = Directory.CreateTempSubdirectory("dashboardbuilder").FullName;
+            sections ??= new Dictionary<string, object> { { "DashboardBuilder", Settings() } };
             File.WriteAllText(Path.Combine(directory, "DashboardBuilder.json"), JsonConvert.SerializeObject(sections));
+            return directory;
         }
 
         public static DashboardBuilderService Start(string configDirectory)
@@ -83,7 +91,10 @@ namespace DashboardBuilder.Tests
         public void Dispose()
         {
             Service.Dispose();
-            Directory.Delete(ConfigDirectory, true);
+            if (_ownsDirectory)
+            {
+                Directory.Delete(ConfigDirectory, true);
+            }
         }
     }
 }

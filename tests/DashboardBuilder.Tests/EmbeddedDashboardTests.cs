@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using NationalInstruments.Skyline.DashboardBuilder.DashboardBuilderMessages;
+using Xunit;
+
+namespace DashboardBuilder.Tests
+{
+    /// <summary>
+    /// Job 11: the dashboards and templates that a module installs under EmbeddedDashboards/.
+    /// </summary>
+    public class EmbeddedDashboardTests
+    {
+        private static bool WaitFor(Func<bool> condition)
+        {
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (!condition())
+            {
+                if (DateTime.UtcNow > until)
+                {
+                    return false;
+                }
+                Thread.Sleep(200);
+            }
+            return true;
+        }
+
+        private static void AssertLoaded(ServiceHarness harness)
+        {
+            var dashboard = Assert.Single(DashboardTests.List(harness, UserFilters.Embedded, contents: true).Dashboards);
+            Assert.Equal(("Main", "module1", "<dashboard/>"), (dashboard.DashboardName, dashboard.EmbedLocation, dashboard.Contents));
+            Assert.True(string.IsNullOrEmpty(dashboard.Owner));
+
+            var templates = TemplateTests.List(harness, UserFilters.Embedded, embedLocation: "module1", contents: true).Templates;
+            Assert.Equal(new[] { "Chart:<chart/>", "Gauge:<gauge/>" }, templates.Select(t => t.DashboardName + ":" + t.Contents).OrderBy(n => n));
+            Assert.All(templates, t => Assert.True(string.IsNullOrEmpty(t.Owner)));
+        }
+
+        [Fact]
+        public void ModuleItemsAreLoadedOnceAndRemovedWhenTheModuleIsGone()
+        {
+            var directory = ServiceHarness.NewConfigDirectory();
+            var module = Directory.CreateDirectory(Path.Combine(directory, "EmbeddedDashboards", "Module1")).FullName;
+            var manifest = Path.Combine(module, "manifest.json");
+            File.WriteAllText(manifest, "{\"directoryLoaded\": false}");
+            File.WriteAllText(Path.Combine(module, "Main.fpg"), "<dashboard/>");
+            File.WriteAllText(Path.Combine(module, "Gauge.fpt"), "<gauge/>");
+            File.WriteAllText(Path.Combine(module, "Chart.fpt"), "<chart/>");
+
+            using (var harness = new ServiceHarness(directory))
+            {
+                Assert.True(WaitFor(() => File.ReadAllText(manifest).Contains("\"directoryLoaded\":true")));
+                AssertLoaded(harness);
+            }
+
+            using (var harness = new ServiceHarness(directory))
+            {
+                // Past the second service's load, which finds the folder marked as loaded.
+                Thread.Sleep(TimeSpan.FromSeconds(6.5));
+                AssertLoaded(harness);
+            }
+
+            Directory.Delete(module, true);
+            using (var harness = new ServiceHarness(directory))
+            {
+                Assert.True(WaitFor(() => DashboardTests.List(harness, UserFilters.Embedded).Dashboards.Count == 0
+                    && TemplateTests.List(harness, UserFilters.Embedded).Templates.Count == 0));
+            }
+            Directory.Delete(directory, true);
+        }
+    }
+}
