@@ -67,7 +67,6 @@ namespace NationalInstruments.Skyline.MessageBus
             Header = new MessageHeader { MessageName = name, ContentType = contentType, Routing = routing };
         }
 
-        [JsonIgnore]
         public MessageHeader Header { get; }
 
         /// <summary>
@@ -99,10 +98,8 @@ namespace NationalInstruments.Skyline.MessageBus
         {
         }
 
-        [JsonIgnore]
         public string ReplyTo => Header.ReplyTo;
 
-        [JsonIgnore]
         public string CorrelationId => Header.CorrelationId;
     }
 
@@ -116,14 +113,12 @@ namespace NationalInstruments.Skyline.MessageBus
         {
         }
 
-        [JsonIgnore]
         public string CorrelationId
         {
             get => Header.CorrelationId;
             set => Header.CorrelationId = value;
         }
 
-        [JsonIgnore]
         public Error Error
         {
             get => Header.Error;

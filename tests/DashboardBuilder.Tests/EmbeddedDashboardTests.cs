@@ -26,7 +26,10 @@ namespace DashboardBuilder.Tests
             return true;
         }
 
-        private static void AssertLoaded(ServiceHarness harness)
+        /// <summary>
+        /// Checks the module's items and gives their ids.
+        /// </summary>
+        private static string[] AssertLoaded(ServiceHarness harness)
         {
             var dashboard = Assert.Single(DashboardTests.List(harness, UserFilters.Embedded, contents: true).Dashboards);
             Assert.Equal(("Main", "module1", "<dashboard/>"), (dashboard.DashboardName, dashboard.EmbedLocation, dashboard.Contents));
@@ -35,6 +38,7 @@ namespace DashboardBuilder.Tests
             var templates = TemplateTests.List(harness, UserFilters.Embedded, embedLocation: "module1", contents: true).Templates;
             Assert.Equal(new[] { "Chart:<chart/>", "Gauge:<gauge/>" }, templates.Select(t => t.DashboardName + ":" + t.Contents).OrderBy(n => n));
             Assert.All(templates, t => Assert.True(string.IsNullOrEmpty(t.Owner)));
+            return templates.Select(t => t.Id).Append(dashboard.Id).OrderBy(id => id).ToArray();
         }
 
         [Fact]
@@ -48,17 +52,18 @@ namespace DashboardBuilder.Tests
             File.WriteAllText(Path.Combine(module, "Gauge.fpt"), "<gauge/>");
             File.WriteAllText(Path.Combine(module, "Chart.fpt"), "<chart/>");
 
+            string[] loaded;
             using (var harness = new ServiceHarness(directory))
             {
                 Assert.True(WaitFor(() => File.ReadAllText(manifest).Contains("\"directoryLoaded\":true")));
-                AssertLoaded(harness);
+                loaded = AssertLoaded(harness);
             }
 
             using (var harness = new ServiceHarness(directory))
             {
                 // Past the second service's load, which finds the folder marked as loaded.
                 Thread.Sleep(TimeSpan.FromSeconds(6.5));
-                AssertLoaded(harness);
+                Assert.Equal(loaded, AssertLoaded(harness));
             }
 
             Directory.Delete(module, true);
