@@ -125,7 +125,7 @@ namespace MongoStandIn
 
         private static IEnumerable<BsonDocument> Matching(List<BsonDocument> collection, BsonDocument filter, BsonDocument command)
         {
-            var matches = collection.Where(d => Filter.Matches(d, filter)).ToList().Skip(command.GetValue("skip", 0).ToInt32());
+            var matches = collection.Where(d => Filter.Matches(d, filter)).Skip(command.GetValue("skip", 0).ToInt32());
             int limit = System.Math.Abs(command.GetValue("limit", 0).ToInt32());
             return limit > 0 ? matches.Take(limit) : matches;
         }
