@@ -90,7 +90,7 @@ namespace NationalInstruments.Skyline.DashboardBuilder
             }
             else
             {
-                embedLocations = installedEmbeds.Select(d => d.EmbedLocation).ToList();
+                embedLocations = installedEmbeds.Select(d => d.EmbedLocation).Distinct().ToList();
             }
 
             // When the folder is missing, every installed embed counts as uninstalled and is

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using MongoDB.Bson;
+using MongoDB.Driver;
 using NationalInstruments.Skyline.DashboardBuilder.DashboardBuilderMessages;
 using Xunit;
 
@@ -71,6 +74,40 @@ namespace DashboardBuilder.Tests
             {
                 Assert.True(WaitFor(() => DashboardTests.List(harness, UserFilters.Embedded).Dashboards.Count == 0
                     && TemplateTests.List(harness, UserFilters.Embedded).Templates.Count == 0));
+            }
+            Directory.Delete(directory, true);
+        }
+
+        [Fact]
+        public void ModuleItemsAreKeptBesideAnotherDashboardAtTheirEmbedLocation()
+        {
+            var settings = ServiceHarness.Settings();
+            var directory = ServiceHarness.NewConfigDirectory(new Dictionary<string, object> { { "DashboardBuilder", settings } });
+            var module = Directory.CreateDirectory(Path.Combine(directory, "EmbeddedDashboards", "Module1")).FullName;
+            var manifest = Path.Combine(module, "manifest.json");
+            File.WriteAllText(manifest, "{\"directoryLoaded\": false}");
+            File.WriteAllText(Path.Combine(module, "Main.fpg"), "<dashboard/>");
+            File.WriteAllText(Path.Combine(module, "Gauge.fpt"), "<gauge/>");
+            File.WriteAllText(Path.Combine(module, "Chart.fpt"), "<chart/>");
+
+            using (var harness = new ServiceHarness(directory))
+            {
+                Assert.True(WaitFor(() => File.ReadAllText(manifest).Contains("\"directoryLoaded\":true")));
+            }
+
+            // A user's copy of the module's dashboard, stored at the same embed location.
+            var database = new MongoClient($"mongodb://{settings["Mongo.User"]}:{settings["Mongo.Password"]}@localhost:{settings["Mongo.Port"]}/{settings["Mongo.Database"]}")
+                .GetDatabase(settings["Mongo.Database"]);
+            database.GetCollection<BsonDocument>("dashboards").InsertOne(new BsonDocument
+            {
+                { "_id", ObjectId.GenerateNewId() }, { "name", "Main" }, { "owner", "alice" }, { "shared", false }, { "embed_location", "module1" }, { "contents", "<dashboard/>" }
+            });
+
+            using (var harness = new ServiceHarness(directory))
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(6.5));
+                Assert.Equal(new[] { "", "alice" }, DashboardTests.List(harness, UserFilters.Embedded).Dashboards.Select(d => d.Owner).OrderBy(o => o));
+                Assert.Equal(2, TemplateTests.List(harness, UserFilters.Embedded).Templates.Count);
             }
             Directory.Delete(directory, true);
         }
