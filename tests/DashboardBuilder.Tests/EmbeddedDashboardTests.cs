@@ -44,16 +44,25 @@ namespace DashboardBuilder.Tests
             return templates.Select(t => t.Id).Append(dashboard.Id).OrderBy(id => id).ToArray();
         }
 
-        [Fact]
-        public void ModuleItemsAreLoadedOnceAndRemovedWhenTheModuleIsGone()
+        /// <summary>
+        /// Installs Module1 (a dashboard and two templates, not yet loaded) and gives its manifest's path.
+        /// </summary>
+        private static string InstallModule(string directory)
         {
-            var directory = ServiceHarness.NewConfigDirectory();
             var module = Directory.CreateDirectory(Path.Combine(directory, "EmbeddedDashboards", "Module1")).FullName;
             var manifest = Path.Combine(module, "manifest.json");
             File.WriteAllText(manifest, "{\"directoryLoaded\": false}");
             File.WriteAllText(Path.Combine(module, "Main.fpg"), "<dashboard/>");
             File.WriteAllText(Path.Combine(module, "Gauge.fpt"), "<gauge/>");
             File.WriteAllText(Path.Combine(module, "Chart.fpt"), "<chart/>");
+            return manifest;
+        }
+
+        [Fact]
+        public void ModuleItemsAreLoadedOnceAndRemovedWhenTheModuleIsGone()
+        {
+            var directory = ServiceHarness.NewConfigDirectory();
+            var manifest = InstallModule(directory);
 
             string[] loaded;
             using (var harness = new ServiceHarness(directory))
@@ -69,7 +78,7 @@ namespace DashboardBuilder.Tests
                 Assert.Equal(loaded, AssertLoaded(harness));
             }
 
-            Directory.Delete(module, true);
+            Directory.Delete(Path.GetDirectoryName(manifest), true);
             using (var harness = new ServiceHarness(directory))
             {
                 Assert.True(WaitFor(() => DashboardTests.List(harness, UserFilters.Embedded).Dashboards.Count == 0
@@ -83,12 +92,7 @@ namespace DashboardBuilder.Tests
         {
             var settings = ServiceHarness.Settings();
             var directory = ServiceHarness.NewConfigDirectory(new Dictionary<string, object> { { "DashboardBuilder", settings } });
-            var module = Directory.CreateDirectory(Path.Combine(directory, "EmbeddedDashboards", "Module1")).FullName;
-            var manifest = Path.Combine(module, "manifest.json");
-            File.WriteAllText(manifest, "{\"directoryLoaded\": false}");
-            File.WriteAllText(Path.Combine(module, "Main.fpg"), "<dashboard/>");
-            File.WriteAllText(Path.Combine(module, "Gauge.fpt"), "<gauge/>");
-            File.WriteAllText(Path.Combine(module, "Chart.fpt"), "<chart/>");
+            var manifest = InstallModule(directory);
 
             using (var harness = new ServiceHarness(directory))
             {
