@@ -57,9 +57,9 @@ namespace NationalInstruments.Skyline.DashboardBuilder
             {
                 port = "27018";
             }
-            var user = ConfigurationManagerService.GetValue( section, "Mongo.User", "nidashboardbuilder" );
+            var user = ConfigurationManagerService.GetValue( section, "Mongo.User", MongoConnection.DefaultMongoUser );
             var password = ConfigurationManagerService.GetValue( section, "Mongo.Password", "<password>" );
-            var dbName = ConfigurationManagerService.GetValue( section, "Mongo.Database", "nidashboardbuilder" );
+            var dbName = ConfigurationManagerService.GetValue( section, "Mongo.Database", MongoConnection.DefaultMongoDatabase );
 
             if ( String.IsNullOrEmpty( host ) || String.IsNullOrEmpty( port ) || String.IsNullOrEmpty( user ) || String.IsNullOrEmpty( password ) || String.IsNullOrEmpty( dbName ) )
             {
