@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Threading;
-using error = NationalInstruments.Skyline.DashboardBuilder.Errors.ErrorCodes;
+using ErrorCodes = NationalInstruments.Skyline.DashboardBuilder.Errors.ErrorCodes;
 using MessageBus = NationalInstruments.Skyline.MessageBus;
 using System.Collections.Concurrent;
 using NationalInstruments.Skyline.DashboardBuilder.Mongo;
@@ -48,7 +48,7 @@ namespace NationalInstruments.Skyline.DashboardBuilder
             if (section == null)
             {
                 TraceLogger.Error( "DashboardBuilder Configuration Missing. Please check DashboardBuilder.json in the Config directory." );
-                return new MessageBus.Error(error.DashboardBuilderInvalidConfiguration);
+                return new MessageBus.Error(ErrorCodes.DashboardBuilderInvalidConfiguration);
             }
             
             var host = ConfigurationManagerService.GetValue( section, "Mongo.Host", "localhost" );
@@ -64,7 +64,7 @@ namespace NationalInstruments.Skyline.DashboardBuilder
             if ( String.IsNullOrEmpty( host ) || String.IsNullOrEmpty( port ) || String.IsNullOrEmpty( user ) || String.IsNullOrEmpty( password ) || String.IsNullOrEmpty( dbName ) )
             {
                 TraceLogger.Error( "Invalid database configuration. Please check DashboardBuilder.json in the Config directory." );
-                return new MessageBus.Error( error.DashboardBuilderInvalidConfiguration );
+                return new MessageBus.Error( ErrorCodes.DashboardBuilderInvalidConfiguration );
             }
 
             _mongoConnection = new MongoConnection( TraceLogger, user, password, host, port, dbName );
