@@ -120,10 +120,10 @@ namespace NationalInstruments.Skyline.DashboardBuilder
         private void CreateTemplate( MessageBus.GenericMessage message )
         {
             var request = message.ToDashboardBuilderCreateTemplateRequest();
-            String newDashId;
-            var error = _mongoConnection.CreateTemplate( request.TemplateName, request.Owner, request.Contents, request.Shared, null, out newDashId );
+            String newTemplateId;
+            var error = _mongoConnection.CreateTemplate( request.TemplateName, request.Owner, request.Contents, request.Shared, null, out newTemplateId );
             var response = error == null
-                ? new DashboardBuilderMessages.DashboardBuilderCreateTemplateResponse( request, newDashId )
+                ? new DashboardBuilderMessages.DashboardBuilderCreateTemplateResponse( request, newTemplateId )
                 : new DashboardBuilderMessages.DashboardBuilderCreateTemplateResponse( request, error );
             PublishResponse( response );
         }
@@ -131,10 +131,10 @@ namespace NationalInstruments.Skyline.DashboardBuilder
         private void GetTemplates( MessageBus.GenericMessage message )
         {
             var request = message.ToDashboardBuilderGetTemplatesRequest();
-            List<DashboardBuilderMessages.Dashboard> resultDashes;
-            var error = _mongoConnection.GetTemplates( request.Ids, request.User, request.Filters, request.EmbedLocation, request.IncludeTemplateContents, out resultDashes );
+            List<DashboardBuilderMessages.Dashboard> resultTemplates;
+            var error = _mongoConnection.GetTemplates( request.Ids, request.User, request.Filters, request.EmbedLocation, request.IncludeTemplateContents, out resultTemplates );
             var response = error == null
-                ? new DashboardBuilderMessages.DashboardBuilderGetTemplatesResponse( request, resultDashes )
+                ? new DashboardBuilderMessages.DashboardBuilderGetTemplatesResponse( request, resultTemplates )
                 : new DashboardBuilderMessages.DashboardBuilderGetTemplatesResponse( request, error );
             PublishResponse( response );
         }
@@ -163,10 +163,10 @@ namespace NationalInstruments.Skyline.DashboardBuilder
         private void GetTemplatesByName( MessageBus.GenericMessage message )
         {
             var request = message.ToDashboardBuilderGetTemplatesByNameRequest();
-            List<DashboardBuilderMessages.Dashboard> resultDashes;
-            var error = _mongoConnection.GetTemplatesByName( request.TemplateName, out resultDashes );
+            List<DashboardBuilderMessages.Dashboard> resultTemplates;
+            var error = _mongoConnection.GetTemplatesByName( request.TemplateName, out resultTemplates );
             var response = error == null
-                ? new DashboardBuilderMessages.DashboardBuilderGetTemplatesByNameResponse( request, resultDashes )
+                ? new DashboardBuilderMessages.DashboardBuilderGetTemplatesByNameResponse( request, resultTemplates )
                 : new DashboardBuilderMessages.DashboardBuilderGetTemplatesByNameResponse( request, error );
             PublishResponse( response );
         }
